@@ -139,6 +139,8 @@ namespace IRMTAgentLib {
         [System.Runtime.InteropServices.DispIdAttribute(6)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern void GetDoNotDisturbTimeInterval(out uint pnStartTimeInMinutes, out uint pnEndTimeInMinutes);
+        
+        public virtual extern event _IRMTAgentSinkEvent_IRMTAgentEventChangedEventHandler IRMTAgentEventChanged;
     }
     
     [System.Runtime.InteropServices.GuidAttribute("2EA0FA6A-8A5C-4192-82EE-766D837BF719")]
