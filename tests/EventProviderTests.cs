@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using IRMTAgentLib;
 using IRMTAgentStubs;
@@ -49,11 +50,24 @@ public class EventProviderTests {
     }
 
     [Fact]
-    public void Dispose_unadvises_every_sink() {
+    public void Dispose_unadvises_every_sink_and_so_does_the_finalizer_of_a_provider_never_disposed() {
         m_events.IRMTAgentEventChanged += Handler("first");
         m_events.IRMTAgentEventChanged += Handler("second");
 
         ((IDisposable)m_events).Dispose();
         Assert.Equal(0, m_agent.SinkCount);
+
+        IRMTAgentServerStandIn agent = SubscribedThroughAProviderNobodyKeeps();
+        Assert.Equal(1, agent.SinkCount);
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        Assert.Equal(0, agent.SinkCount);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    IRMTAgentServerStandIn SubscribedThroughAProviderNobodyKeeps() {
+        IRMTAgentServerStandIn agent = new IRMTAgentServerStandIn("1.0");
+        ((_IRMTAgentSinkEvent_Event)Activator.CreateInstance(m_events.GetType(), agent)).IRMTAgentEventChanged += Handler("dropped");
+        return agent;
     }
 }

@@ -25,7 +25,11 @@ namespace IRMTAgentLib {
             }
         }
         
-        void Finalize() {
+        ~_IRMTAgentSinkEvent_EventProvider() {
+            this.ReleaseConnectionPoint();
+        }
+        
+        void ReleaseConnectionPoint() {
             lock (this) {
                 try {
                     if ((this.m_ConnectionPoint != null)) {

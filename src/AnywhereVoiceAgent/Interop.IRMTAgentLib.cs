@@ -82,7 +82,7 @@ namespace IRMTAgentLib {
         }
 
         public void Dispose() {
-            this.Finalize();
+            this.ReleaseConnectionPoint();
             System.GC.SuppressFinalize(this);
         }
     }
