@@ -9,9 +9,9 @@ namespace IRMTAgentLib {
         
         public int m_dwCookie;
         
-        public void IRMTAgentEventChanged(IRMTAgentEventCodeEnum a, ref bool b) {
+        public void IRMTAgentEventChanged(IRMTAgentEventCodeEnum NewValue, ref bool Cancel) {
             if ((this.m_IRMTAgentEventChangedDelegate != null)) {
-                this.m_IRMTAgentEventChangedDelegate(a, ref b);
+                this.m_IRMTAgentEventChangedDelegate(NewValue, ref Cancel);
             }
         }
         
@@ -37,7 +37,7 @@ namespace IRMTAgentLib {
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
-        public void add_IRMTAgentEventChanged(_IRMTAgentSinkEvent_IRMTAgentEventChangedEventHandler a) {
+        public void add_IRMTAgentEventChanged(_IRMTAgentSinkEvent_IRMTAgentEventChangedEventHandler handler) {
             lock (this) {
                 if ((this.m_ConnectionPoint == null)) {
                     this.Init();
@@ -46,12 +46,12 @@ namespace IRMTAgentLib {
                 int cookie = 0;
                 this.m_ConnectionPoint.Advise(eventSink, out cookie);
                 eventSink.m_dwCookie = cookie;
-                eventSink.m_IRMTAgentEventChangedDelegate = a;
+                eventSink.m_IRMTAgentEventChangedDelegate = handler;
                 this.m_aEventSinkHelpers.Add(eventSink);
             }
         }
         
-        public void remove_IRMTAgentEventChanged(_IRMTAgentSinkEvent_IRMTAgentEventChangedEventHandler a) {
+        public void remove_IRMTAgentEventChanged(_IRMTAgentSinkEvent_IRMTAgentEventChangedEventHandler handler) {
             lock (this) {
                 if ((this.m_aEventSinkHelpers != null)) {
                     int count = this.m_aEventSinkHelpers.Count;
@@ -61,7 +61,7 @@ namespace IRMTAgentLib {
                     index = (index + 1)) {
                         _IRMTAgentSinkEvent_SinkHelper eventSink = ((_IRMTAgentSinkEvent_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((eventSink.m_IRMTAgentEventChangedDelegate != null) 
-                                    && (eventSink.m_IRMTAgentEventChangedDelegate.Equals(a) == true))) {
+                                    && (eventSink.m_IRMTAgentEventChangedDelegate.Equals(handler) == true))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSink.m_dwCookie);
                             if ((count > 1)) {
@@ -77,8 +77,8 @@ namespace IRMTAgentLib {
             }
         }
         
-        public _IRMTAgentSinkEvent_EventProvider(object a) {
-            this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(a));
+        public _IRMTAgentSinkEvent_EventProvider(object connectionPointContainer) {
+            this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(connectionPointContainer));
         }
 
         public void Dispose() {
