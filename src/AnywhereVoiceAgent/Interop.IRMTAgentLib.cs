@@ -31,7 +31,7 @@ namespace IRMTAgentLib {
         
         private void Init() {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint tmpConnectionPoint = null;
-            System.Guid tmpIID = new System.Guid(new byte[] { 1, 101, 88, 21, 208, 241, 140, 76, 153, 168, 169, 216, 239, 85, 63, 12 });
+            System.Guid tmpIID = typeof(_IRMTAgentSinkEvent).GUID;
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
             m_ConnectionPoint = tmpConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
