@@ -30,10 +30,8 @@ namespace IRMTAgentLib {
         private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
         
         private void Init() {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint tmpConnectionPoint = null;
             System.Guid tmpIID = typeof(_IRMTAgentSinkEvent).GUID;
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = tmpConnectionPoint;
+            m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -61,7 +59,7 @@ namespace IRMTAgentLib {
                     index = (index + 1)) {
                         _IRMTAgentSinkEvent_SinkHelper eventSink = ((_IRMTAgentSinkEvent_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((eventSink.m_IRMTAgentEventChangedDelegate != null) 
-                                    && (eventSink.m_IRMTAgentEventChangedDelegate.Equals(handler) == true))) {
+                                    && (eventSink.m_IRMTAgentEventChangedDelegate.Equals(handler)))) {
                             this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(eventSink.m_dwCookie);
                             if ((count > 1)) {
